@@ -1,0 +1,5 @@
+using UnityEngine;
+[CreateAssetMenu(fileName = "ObjectEventSO", menuName = "Events/ObjectEventSO")]
+public class ObjectEventSO : BaseEventSO<object>
+{
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class PickCardPanel : MonoBehaviour
+{
+    
+    void Start()
+    {
+        
+    }
+
+    
+    void Update()
+    {
+        
+    }
+}
