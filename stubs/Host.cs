@@ -22,7 +22,7 @@ namespace UnityEngine
         static readonly HashSet<Component> started = new HashSet<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(float until, Action act)> timers = new List<(float, Action)>();
-        static readonly List<Action> later = new List<Action>();
+        static readonly List<(int frame, Action act)> later = new List<(int, Action)>();
         static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
         static readonly LoopContext context = new LoopContext();
         internal static readonly Dictionary<string, List<Object>> labels = new Dictionary<string, List<Object>>();
@@ -86,7 +86,7 @@ namespace UnityEngine
             Pump();
         }
 
-        internal static void Later(Action act) => later.Add(act);
+        internal static void Later(Action act) => later.Add((Time.frameCount, act));
         internal static void After(float seconds, Action act) => timers.Add((Time.time + seconds, act));
 
         static void Frame()
@@ -115,8 +115,8 @@ namespace UnityEngine
         {
             for (int n = 0; n < 1000; n++)
             {
-                var due = later.ToList();
-                later.Clear();
+                var due = later.Where(l => l.frame < Time.frameCount).Select(l => l.act).ToList();
+                later.RemoveAll(l => l.frame < Time.frameCount);
                 due.AddRange(timers.Where(t => Time.time >= t.until - 1e-5f).Select(t => t.act));
                 timers.RemoveAll(t => Time.time >= t.until - 1e-5f);
                 due.AddRange(context.Drain());
