@@ -61,6 +61,8 @@ public class EnemyBase : MonoBehaviour
         TransitionState(EnemyStateType.Chase);
         animator.Update(0f);
         isDead = false;
+        // A cooldown cut short when the enemy went back to the pool must not disarm it on reuse.
+        canAttack = true;
     }
 
     private void Update()

@@ -15,6 +15,9 @@ public class EnemyControl : MonoBehaviour
     private void OnEnable()
     {
         enemyCollider.enabled = true;
+        // Contacts from before the enemy went back to the pool ended unseen while it was inactive.
+        currentColliders.Clear();
+        isTrigger2Player = false;
     }
 
 

@@ -299,6 +299,9 @@ public class GameProgressManager : MonoBehaviour
 
     public void NewGame()
     {
+        // Enemies and the round flag of an earlier game are forgotten.
+        SurvivalEnemyList.Clear();
+        currentRoundOver = false;
         InitGameRound();
         GameProgressNextLevelEvent.RaisEvent(GetCurrentRoundEnemyCount(), this);
     }

@@ -129,6 +129,8 @@ public class Player : CharacterBase
 
     void Update()
     {
+        // After death the stopped skill loop is not started again.
+        if (isDead) return;
         //全能
         Vector2 targetPointMin = (Vector2)transform.position - areaSize * 0.5f;
         Vector2 targetPointMax = (Vector2)transform.position + areaSize * 0.5f;

@@ -169,8 +169,8 @@ public class SkillManager : MonoBehaviour
         ShieldSO shieldSO = skilldata as ShieldSO;
         string objname = shieldSO.skillObj.GetComponent<NormalShield>().objName;
         GameObject lunchshield = MonoBaseManager<PoolTool>.GetInstance().GetObjectFromPool(objname);
-        lunchshield.GetComponent<NormalShield>().SetFollowTransform(player.gameObject);
         lunchshield.GetComponent<NormalShield>().InitSkill(shieldSO);
+        lunchshield.GetComponent<NormalShield>().SetFollowTransform(player.gameObject);
     }
     public void FlashBallSkill(SkillDataSO skilldata, Player player, GameObject enemyobj)
     {
