@@ -81,7 +81,7 @@ public static class Game
 
         var small = Enemy<SmallEnemySO, SmallMaster>("SmallMaster", 20, 1.6f, 4, 10, false);
         var middle = Enemy<MiddleMasterSO, MiddleMaster>("MiddleMaster", 45, 1.3f, 6, 20, false);
-        var boss = Enemy<BossQueueMasterSo, BossMaster>("BossMaster", 150, 1f, 10, 40, true);
+        var boss = Enemy<BossQueueMasterSo, BossMaster>("BossMaster", 90, 1f, 6, 40, true);
         Host.RegisterAssets("Master", small, middle, boss);
 
         rounds = Asset<EnemyLibrarySO>("EnemyLibrary");
@@ -333,7 +333,7 @@ public static class Game
         (player.FXAudioEvent, player.PlayerDeadEvent, player.UIGameOverEvent, player.UIPickPanelEvent) = (O("PlayFX"), O("PlayerDead"), I("UIGameOver"), I("UIPickPanel"));
         (player.experienceValue, player.LevelValue, player.excuteSkillEvent, player.getPlayerGameObject) =
             (Var("PlayerExperience"), Var("PlayerLevel"), O("ExcuteSkill"), O("GetPlayerGameObject"));
-        player.experienceList = new List<int> { 20, 40, 60 };
+        player.experienceList = new List<int> { 10, 20, 30 };
         player.enemyLayer = 1 << EnemyLayer;
         var control = go.AddComponent<PlayerControl>();
         (control.playerRigidbody, control.animator) = (body, animator);
