@@ -92,6 +92,7 @@ public static class Commands
                     break;
                 case Slider s: text.Append($" slider {s.value:0.00}"); break;
                 case TMP_Dropdown d: text.Append($" dropdown {d.value}"); break;
+                case Animator an: text.Append(an.GetBool("isRun") ? " running" : an.GetBool("isIdle") ? " idle" : ""); break;
                 case AudioSource a: text.Append($" sound {(a.clip != null ? a.clip.name : "none")} volume {a.volume:0.00}{(a.isPlaying ? " playing" : "")}"); break;
             }
         }
