@@ -73,7 +73,7 @@ public static class Game
         var shieldPrefab = Projectile<NormalShield>("NormalShield", null);
         shieldPrefab.sprite = shieldPrefab.gameObject.AddComponent<SpriteRenderer>();
         On(shieldPrefab.gameObject, Var("PlayerDefense").ValueChangedEvent, shieldPrefab.PlayerDefenceBreak);
-        var shield = Skill<ShieldSO>("Shield", 10, "Follows you and adds defense until it breaks.", shieldPrefab);
+        var shield = Skill<ShieldSO>("Shield", 5, "Follows you and adds defense until it breaks.", shieldPrefab);
         var flash = Skill<FlashBallSO>("FlashBall", 5, "Chains from enemy to enemy.", Projectile<FlashBall>("FlashBall", null));
         (flash.speed, flash.continuousTimes) = (12, 3);
         flash.skillObj.GetComponent<FlashBall>().FlashBalltransmitEvent = O("FlashBallTransmit");
@@ -81,11 +81,11 @@ public static class Game
 
         var small = Enemy<SmallEnemySO, SmallMaster>("SmallMaster", 20, 1.6f, 4, 10, false);
         var middle = Enemy<MiddleMasterSO, MiddleMaster>("MiddleMaster", 45, 1.3f, 6, 20, false);
-        var boss = Enemy<BossQueueMasterSo, BossMaster>("BossMaster", 90, 1f, 6, 40, true);
+        var boss = Enemy<BossQueueMasterSo, BossMaster>("BossMaster", 60, 1f, 5, 40, true);
         Host.RegisterAssets("Master", small, middle, boss);
 
         rounds = Asset<EnemyLibrarySO>("EnemyLibrary");
-        foreach (var round in new (EnemySO, int)[][] { new (EnemySO, int)[] { (small, 3) }, new (EnemySO, int)[] { (small, 3), (middle, 2) }, new (EnemySO, int)[] { (middle, 2), (boss, 1) } })
+        foreach (var round in new (EnemySO, int)[][] { new (EnemySO, int)[] { (small, 3) }, new (EnemySO, int)[] { (small, 3), (middle, 2) }, new (EnemySO, int)[] { (middle, 1), (boss, 1) } })
         {
             var entry = new EnemyLibrarySO.EnemyRoundEntry { enemyList = new List<EnemyLibrarySO.EnemyLibraryEntry>() };
             foreach (var (data, amount) in round) entry.enemyList.Add(new EnemyLibrarySO.EnemyLibraryEntry { EnemyData = data, amout = amount });
@@ -328,7 +328,7 @@ public static class Game
         var animator = go.AddComponent<Animator>();
         animator.runtimeAnimatorController = Controller(("Idle", 1f), ("Run", 1f));
         var player = go.AddComponent<Player>();
-        (player.maxHp, player.maxDefense, player.hp, player.defense) = (100, 30, Var("PlayerHP"), Var("PlayerDefense"));
+        (player.maxHp, player.maxDefense, player.hp, player.defense) = (100, 10, Var("PlayerHP"), Var("PlayerDefense"));
         (player.hurtAudio, player.shieldAudio) = (new AudioClip { name = "Hurt" }, new AudioClip { name = "ShieldHit" });
         (player.FXAudioEvent, player.PlayerDeadEvent, player.UIGameOverEvent, player.UIPickPanelEvent) = (O("PlayFX"), O("PlayerDead"), I("UIGameOver"), I("UIPickPanel"));
         (player.experienceValue, player.LevelValue, player.excuteSkillEvent, player.getPlayerGameObject) =
