@@ -177,9 +177,9 @@ public class JobTests : Play
         Do("move 1 0", "wait 0.1");
         Assert.True(Vector2.Distance(Find("Player").transform.position + Vector3.up * 0.5f, shield.position) < 0.05f);
         Do("move 0 0");
-        var sounds = new HashSet<string>();
-        Assert.True(PlayUntil(() => sounds.Add(Sound("FX").clip.name) | true && Text("DefenseText") == "0" && !shield.gameObject.activeSelf, false, 20));
-        Assert.Contains("ShieldHit", sounds);
+        Game.I("PlayerTakeDamage").RaisEvent(20, this);
+        Assert.Equal(("0", "85/100", "ShieldHit"), (Text("DefenseText"), Text("HPText"), Sound("FX").clip.name));
+        Assert.False(shield.gameObject.activeSelf);
     }
 
     [Fact]
