@@ -40,7 +40,7 @@ namespace UnityEngine
             SceneManager.active = null;
             awake.Clear(); started.Clear(); coroutines.Clear(); timers.Clear(); later.Clear();
             labels.Clear(); scenes.Clear(); DG.Tweening.DOTween.tweens.Clear(); Physics2D.Reset();
-            Time.timeScale = 1; Time.time = Time.unscaledTime = fixedTime = 0; Time.frameCount = 0;
+            Time.timeScale = 1; Time.time = fixedTime = 0; Time.frameCount = 0;
             quit = false; building = false; pending = null;
         }
 
@@ -93,7 +93,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += Time.unscaledDeltaTime;
             Pump();
             foreach (var c in Live().Where(c => c is MonoBehaviour && started.Add(c))) Send(c, "Start");
             for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime - 1e-5f; fixedTime -= Time.fixedDeltaTime)
@@ -287,7 +286,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime => 1 / 60f;
         public static float deltaTime => Host.inFixed ? fixedDeltaTime : unscaledDeltaTime * timeScale;
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
     }
 
@@ -297,7 +295,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Write(message, LogType.Log);
         public static void LogWarning(object message) => Write(message, LogType.Warning);
-        public static void LogError(object message) => Write(message, LogType.Error);
         public static void LogException(Exception e) => Write(e, LogType.Exception);
 
         static void Write(object message, LogType type)

@@ -35,7 +35,6 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go) go.DestroyNow();
-            else if (obj is Component c) { c.gameObject.components.Remove(c); Host.Destroyed(c); }
             else if (obj is not null) obj.destroyed = true;
         }
     }
@@ -119,7 +118,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
@@ -188,7 +187,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(c => c.root == routine);
-        public void StopCoroutine(Coroutine routine) => Host.StopCoroutines(c => c == routine);
         public void StopAllCoroutines() => Host.StopCoroutines(c => c.owner == this);
         public static void print(object message) => Debug.Log(message);
     }

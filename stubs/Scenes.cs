@@ -18,7 +18,6 @@ namespace UnityEngine.SceneManagement
     {
         internal readonly List<GameObject> roots = new List<GameObject>();
         public string name { get; internal set; }
-        public bool isLoaded { get; internal set; }
         public GameObject[] GetRootGameObjects() => roots.ToArray();
     }
 
@@ -44,7 +43,6 @@ namespace UnityEngine.SceneManagement
         {
             if (!loaded.Remove(scene)) return;
             foreach (var go in scene.roots.ToList()) go.DestroyNow();
-            scene.isLoaded = false;
             if (active == scene) active = loaded.FirstOrDefault();
         }
 
@@ -52,7 +50,7 @@ namespace UnityEngine.SceneManagement
         internal static Scene Load(string key, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single) foreach (var s in loaded.ToList()) Unload(s);
-            var scene = new Scene { name = key, isLoaded = true };
+            var scene = new Scene { name = key };
             loaded.Add(scene);
             if (active == null) active = scene;
             var (b, bs, p) = (Host.building, Host.buildScene, Host.pending);
@@ -176,7 +174,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
 namespace UnityEngine.ResourceManagement.ResourceProviders
 {
-    public enum SceneReleaseMode { ReleaseSceneWhenSceneUnloaded, OnlyReleaseSceneOnHandleRelease }
+    public enum SceneReleaseMode { ReleaseSceneWhenSceneUnloaded }
 
     public struct SceneInstance
     {

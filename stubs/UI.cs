@@ -77,10 +77,10 @@ namespace UnityEngine.EventSystems
     public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 
-    public enum EventTriggerType { PointerEnter, PointerExit }
+    public enum EventTriggerType { PointerEnter }
 
-    /// <summary>Calls its entries' callbacks on pointer enter and exit (the menu's hover sounds).</summary>
-    public class EventTrigger : Behaviour, IPointerEnterHandler, IPointerExitHandler
+    /// <summary>Calls its entries' callbacks on pointer enter (the hover sounds).</summary>
+    public class EventTrigger : Behaviour, IPointerEnterHandler
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -92,12 +92,10 @@ namespace UnityEngine.EventSystems
         }
 
         public List<Entry> triggers = new List<Entry>();
-        public void OnPointerEnter(PointerEventData eventData) => Raise(EventTriggerType.PointerEnter, eventData);
-        public void OnPointerExit(PointerEventData eventData) => Raise(EventTriggerType.PointerExit, eventData);
 
-        void Raise(EventTriggerType id, BaseEventData data)
+        public void OnPointerEnter(PointerEventData eventData)
         {
-            foreach (var e in triggers) if (e.eventID == id) e.callback.Invoke(data);
+            foreach (var e in triggers) if (e.eventID == EventTriggerType.PointerEnter) e.callback.Invoke(eventData);
         }
     }
 }
@@ -146,8 +144,6 @@ namespace UnityEngine.Pool
             (create, onGet, onRelease, onDestroy, this.maxSize) = (createFunc, actionOnGet, actionOnRelease, actionOnDestroy, maxSize);
         }
 
-        public int CountInactive => inactive.Count;
-
         public T Get()
         {
             T item = inactive.Count > 0 ? inactive.Pop() : create();
@@ -167,8 +163,5 @@ namespace UnityEngine.Pool
 namespace UnityEngine.Rendering
 {
     /// <summary>Sorts a sprite hierarchy as one; the example puts one on each enemy's sprite.</summary>
-    public class SortingGroup : Behaviour
-    {
-        public int sortingOrder;
-    }
+    public class SortingGroup : Behaviour { }
 }

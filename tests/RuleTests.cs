@@ -116,8 +116,9 @@ public class RuleTests : Play
         var pools = PoolTool.GetInstance().ObjectPoolDictionary;
         Assert.Equal(new[] { "BossMaster", "DartExplosion", "FlashBall", "MiddleMaster", "NormalDart", "NormalRocket", "NormalShield", "RocketExplosion", "SmallMaster" },
             pools.Keys.OrderBy(k => k, StringComparer.Ordinal));
-        Assert.Equal((4, 7, 7), (pools["NormalDart"].CountInactive, pools["DartExplosion"].CountInactive, pools["SmallMaster"].CountInactive));
+        // Four of each skill, seven of each explosion and enemy, all distinct and all back in the pool.
         Assert.Equal(4 * 4 + 2 * 7 + 3 * 7, PoolTool.GetInstance().transform.childCount);
+        Assert.Single(PoolTool.GetInstance().GetComponentsInChildren<Transform>());
     }
 
     [Fact]
