@@ -13,6 +13,7 @@ public class JobTests : Play
         Host.Boot("Boot");
         Assert.True(Until(() => Find("MenuPanel") != null, 1));
         Assert.True(Image("FadePanel").color.a > 0.9f);
+        Assert.Equal(2, UnityEngine.SceneManagement.SceneManager.sceneCount);
         Do("wait 1");
         Assert.Equal(0, Image("FadePanel").color.a, 3);
         Assert.Equal("MenuBGM", Sound("BGM").clip.name);
@@ -30,7 +31,9 @@ public class JobTests : Play
         Do("click ExitButton");
         Assert.True(Host.quit);
         Host.quit = false;
-        Do("click StartButton", "wait 1");
+        Do("click StartButton", "wait 0.5");
+        Assert.True(Image("FadePanel").color.a > 0.9f);
+        Do("wait 0.5");
         Assert.NotNull(Find("ReadyPanel"));
         Assert.Null(Find("MenuPanel"));
     }
@@ -155,16 +158,33 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void FlashBallChainsFromEnemyToEnemy()
+    public void FlashBallChainsFromEnemyToEnemyAsOftenAsItMay()
     {
         StartFight(3);
-        var targets = new HashSet<GameObject>();
-        Assert.True(Until(() =>
+        // Each flight's targets in turn; a ball hits at most continuousTimes (3) times, then goes back.
+        var flights = new Dictionary<FlashBall, List<GameObject>>();
+        bool fullChainEnded = false;
+        for (int frame = 0; frame < 1500 && !fullChainEnded; frame++)
         {
-            foreach (var ball in PoolTool.GetInstance().GetComponentsInChildren<FlashBall>())
-                if (ball.GetTargetObj() != null) targets.Add(ball.GetTargetObj());
-            return targets.Count > 1 && Enemies().Count(e => e.HP < e.maxHp) > 1;
-        }, 20));
+            Do("click ConfirmButton");
+            Host.Run(1 / 60f);
+            foreach (Transform child in PoolTool.GetInstance().transform)
+            {
+                if (child.GetComponent<FlashBall>() is not FlashBall ball) continue;
+                flights.TryGetValue(ball, out var seen);
+                if (!ball.gameObject.activeSelf)
+                {
+                    fullChainEnded |= seen?.Count == 3;
+                    flights.Remove(ball);
+                    continue;
+                }
+                if (seen == null) flights[ball] = seen = new List<GameObject>();
+                var target = ball.GetTargetObj();
+                if (target != null && (seen.Count == 0 || seen[^1] != target)) seen.Add(target);
+                Assert.True(seen.Count <= 3);
+            }
+        }
+        Assert.True(fullChainEnded);
     }
 
     [Fact]
@@ -231,13 +251,21 @@ public class JobTests : Play
     {
         StartFight();
         var rounds = new List<string>();
+        var leftAtRoundEnd = new List<int>();
+        int left = -1;
+        Game.I("EnemySubCount").OnEventRaised += n => left = n;
+        Game.Var("Round").ValueChangedEvent.OnEventRaised += _ => leftAtRoundEnd.Add(left);
         Assert.True(PlayUntil(() =>
         {
             if (!rounds.Contains(Text("RoundText"))) rounds.Add(Text("RoundText"));
             return Find("GameWinPanel") != null;
         }, true));
         Assert.Equal(new[] { "第1/3轮", "第2/3轮", "第3/3轮" }, rounds.Take(3));
+        Assert.Equal(new[] { 0, 0, 0 }, leftAtRoundEnd);
         Assert.Null(Find("GameOverPanel"));
+        var library = Find("SkillManager").GetComponent<SkillManager>().currentSkillbrary.SkillLibraryList;
+        var bar = Find("SkillBarContent").GetComponentsInChildren<SkillItem>();
+        Assert.Equal(library.Select(e => $"LV.{e.skillCount}"), bar.Select(item => item.leveltext.text));
     }
 
     [Fact]
@@ -251,7 +279,14 @@ public class JobTests : Play
         Assert.Empty(Enemies());
         Do("click StartButton", "wait 1", "click ReadyStartButton", "wait 2");
         Assert.Equal(("第1/3轮", "100/100"), (Text("RoundText"), Text("HPText")));
-        Assert.True(PlayUntil(() => Text("RoundText") == "第2/3轮", true, 60));
+        // Enemies back from the last game come out armed and touching nothing, round after round.
+        var seen = new HashSet<EnemyBase>();
+        Assert.True(PlayUntil(() =>
+        {
+            foreach (var e in Enemies().Where(seen.Add)) Assert.True(e.canAttack && !e.enemyControl.isTrigger2Player);
+            return seen.Count(e => e.objName == "MiddleMaster") == 2;
+        }, true, 90));
+        Assert.Equal("第2/3轮", Text("RoundText"));
         Assert.NotEqual("100/100", Text("HPText"));
     }
 
@@ -261,7 +296,7 @@ public class JobTests : Play
         Host.Boot("DropdownSample");
         Do("click ShowButton");
         Assert.Equal("Error: Please make a selection", Text("Text"));
-        Do("set PlaceholderDropdown 2", "set Dropdown 1", "click ShowButton");
-        Assert.Equal("Selected values:\n1 - 2", Text("Text"));
+        Do("set PlaceholderDropdown 0", "set Dropdown 1", "click ShowButton");
+        Assert.Equal("Selected values:\n1 - 0", Text("Text"));
     }
 }

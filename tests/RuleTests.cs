@@ -41,6 +41,39 @@ public class RuleTests : Play
     }
 
     [Fact]
+    public void EnemyDiesWhenDamageReachesItsHpAndOnlyOnce()
+    {
+        Host.Boot("Persistent");
+        Host.Run(0.1f);
+        var enemy = PoolTool.GetInstance().GetObjectFromPool("SmallMaster").GetComponent<EnemyBase>();
+        enemy.InitEnemy(20, 1, 1, 1, 1, 10);
+        int deaths = 0;
+        Game.O("EnemyDead").OnEventRaised += _ => deaths++;
+        enemy.TakeDamage(19);
+        Assert.Equal((1, false), (enemy.HP, enemy.isDead));
+        enemy.TakeDamage(1);
+        Assert.True(enemy.isDead);
+        enemy.TakeDamage(5);
+        Assert.Equal((0, true, 1, EnemyStateType.Dead), (enemy.HP, enemy.isDead, deaths, enemy.currentStateType));
+    }
+
+    [Fact]
+    public void RoundEndsOnlyOnceItsSpawnsAreDoneAndNoEnemyIsLeft()
+    {
+        Host.Boot("Persistent");
+        var progress = Find("GameProgressManager").GetComponent<GameProgressManager>();
+        progress.InitGameRound();
+        var enemy = new GameObject("Enemy");
+        progress.SurvivalEnemyList.Add(enemy);
+        progress.OnEnemyDeadEvent(enemy);
+        Assert.Equal(0, progress.currentRound);
+        progress.SurvivalEnemyList.Add(enemy);
+        progress.currentRoundOver = true;
+        progress.OnEnemyDeadEvent(enemy);
+        Assert.Equal((1, false), (progress.currentRound, progress.currentRoundOver));
+    }
+
+    [Fact]
     public void GridMarksCellsUnderWallsAndMapsWorldPointsToCells()
     {
         Host.Boot("Fight");
