@@ -58,7 +58,6 @@ namespace UnityEngine
             sceneOf = Host.target;
             sceneOf?.roots.Add(this);
             Host.Created(this);
-            foreach (Type t in types.Where(t => t != typeof(RectTransform))) AddComponent(t);
         }
 
         public Scene scene => transform.parent is null ? sceneOf : transform.root.gameObject.sceneOf;
