@@ -8,6 +8,8 @@ public class SenceLoadManager : MonoBehaviour
 {
     public Fadepanel fadePanel;
     AssetReference currentSence;
+    // The reference whose scene is loaded now; unloading through it also releases its handle.
+    AssetReference loadedSence;
 
     public AssetReference menuSence;
 
@@ -36,12 +38,12 @@ public class SenceLoadManager : MonoBehaviour
     {
         // 使用AsyncOperationHandle获取加载结果
         AsyncOperationHandle<SceneInstance> handle  =  currentSence.LoadSceneAsync(LoadSceneMode.Additive, true, 100);
+        loadedSence = currentSence;
         await handle.Task;
         if (handle.Status == AsyncOperationStatus.Succeeded)
         {
             fadePanel.FadeOut(.5f);
-            // The loaded scene is made active so that UnloadSceneTask, which unloads the active
-            // scene, removes it next time.
+            // The loaded scene is made active, so objects made at run time go into it.
             SceneManager.SetActiveScene(handle.Result.Scene);
         }
     }
@@ -52,7 +54,7 @@ public class SenceLoadManager : MonoBehaviour
         // The wait is slightly longer than the 0.5s fade, so the scene is hidden before it
         // unloads.
         await Awaitable.WaitForSecondsAsync(.55f);
-        await Awaitable.FromAsyncOperation(SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene()));
+        await loadedSence.UnLoadScene().Task;
     }
     
 
@@ -77,7 +79,7 @@ public class SenceLoadManager : MonoBehaviour
     /// </summary>
     public async void OnLoadFightSenceEvent(object data)
     {
-         // The target is set before the unload; UnloadSceneTask uses the active scene, not
+         // The target is set before the unload; UnloadSceneTask uses loadedSence, not
          // currentSence.
          currentSence = fightSence;
          await UnloadSceneTask();

@@ -297,7 +297,7 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write(message, LogType.Warning);
         public static void LogException(Exception e) => Write(e, LogType.Exception);
 
-        static void Write(object message, LogType type)
+        internal static void Write(object message, LogType type)
         {
             string text = message?.ToString() ?? "Null";
             if (type == LogType.Log) Console.WriteLine(text); else Console.Error.WriteLine(text);

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement, Addressables (UnityEngine.AddressableAssets,
-// UnityEngine.ResourceManagement.*), AsyncOperation and Awaitable: scenes built by the host's
+// UnityEngine.ResourceManagement.*) and Awaitable: scenes built by the host's
 // registered builders, assets found by label, handles that complete on a later frame.
 using System;
 using System.Collections.Generic;
@@ -31,14 +31,6 @@ namespace UnityEngine.SceneManagement
         public static int sceneCount => loaded.Count;
         public static Scene GetSceneAt(int i) => loaded[i];
 
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            Unload(scene);
-            var op = new AsyncOperation();
-            Host.Later(op.Complete);
-            return op;
-        }
-
         internal static void Unload(Scene scene)
         {
             if (!loaded.Remove(scene)) return;
@@ -66,18 +58,6 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine
 {
-    public class AsyncOperation
-    {
-        public bool isDone { get; private set; }
-        public event Action<AsyncOperation> completed;
-
-        internal void Complete()
-        {
-            isDone = true;
-            completed?.Invoke(this);
-        }
-    }
-
     /// <summary>The awaitable of `async Awaitable` methods and of Unity's waits.</summary>
     [AsyncMethodBuilder(typeof(AwaitableBuilder))]
     public class Awaitable
@@ -90,13 +70,6 @@ namespace UnityEngine
         {
             var a = new Awaitable();
             Host.After(seconds, () => a.Complete());
-            return a;
-        }
-
-        public static Awaitable FromAsyncOperation(AsyncOperation op)
-        {
-            var a = new Awaitable();
-            if (op.isDone) a.Complete(); else op.completed += _ => a.Complete();
             return a;
         }
 
@@ -221,7 +194,23 @@ namespace UnityEngine.AddressableAssets
         public AssetReference(string key) => this.key = key;
         public string RuntimeKey => key;
 
-        public AsyncOperationHandle<SceneInstance> LoadSceneAsync(LoadSceneMode mode = LoadSceneMode.Single, bool activateOnLoad = true, int priority = 100) =>
-            Addressables.LoadSceneAsync(this, mode, activateOnLoad, priority);
+        AsyncOperationHandle<SceneInstance> operation;
+
+        /// <summary>The reference holds the handle of its load until UnLoadScene releases it.</summary>
+        public AsyncOperationHandle<SceneInstance> LoadSceneAsync(LoadSceneMode mode = LoadSceneMode.Single, bool activateOnLoad = true, int priority = 100)
+        {
+            if (operation != null) Debug.Write($"AssetReference {key} is loaded again while it still holds the handle of its last load.", LogType.Error);
+            return operation = Addressables.LoadSceneAsync(this, mode, activateOnLoad, priority);
+        }
+
+        /// <summary>Unloads the scene this reference loaded and releases its handle.</summary>
+        public AsyncOperationHandle<SceneInstance> UnLoadScene()
+        {
+            var (unload, instance) = (new AsyncOperationHandle<SceneInstance>(), operation.Result);
+            operation = null;
+            SceneManager.Unload(instance.Scene);
+            Host.Later(() => unload.Complete(instance, true));
+            return unload;
+        }
     }
 }
