@@ -95,15 +95,14 @@ public class GridCreator : MonoBaseManager<GridCreator>
 
 
     /// <summary>
-    /// This mapping assumes the grid is centred on the world origin; GetGridCoordinatesFromWorld
-    /// works from the bounds' minimum corner instead, so the two can disagree for an offset
-    /// collider.
+    /// Like GetGridCoordinatesFromWorld, this maps from the bounds' minimum corner, so an offset
+    /// collider maps as well as one centred on the world origin.
     /// </summary>
     public Node NodeFromWorldPoint(Vector3 worldPosition)
     {
         // 计算相对世界坐标
-        float percentX = (worldPosition.x + gridWorldSize.x/2) / gridWorldSize.x;
-        float percentY = (worldPosition.y + gridWorldSize.y/2) / gridWorldSize.y;
+        float percentX = (worldPosition.x - bounds.min.x) / gridWorldSize.x;
+        float percentY = (worldPosition.y - bounds.min.y) / gridWorldSize.y;
         
         // 保证值在0-1范围内
         percentX = Mathf.Clamp01(percentX);

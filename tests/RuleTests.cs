@@ -87,6 +87,15 @@ public class RuleTests : Play
         Assert.Equal(new Vector2Int(0, 0), grid.GetGridCoordinatesFromWorld(new Vector3(-20, -20)));
         Assert.Equal(new Vector2Int(13, 8), grid.GetGridCoordinatesFromWorld(new Vector3(0.2f, 0.9f)));
         Assert.Equal(new Vector2Int(25, 15), grid.GetGridCoordinatesFromWorld(new Vector3(12.99f, 7.99f)));
+        // A grid over a collider away from the origin maps points from its own corner too.
+        var far = new GameObject("FarGrid");
+        far.SetActive(false);
+        var area = far.AddComponent<BoxCollider2D>();
+        (far.transform.position, area.size) = (new Vector3(10, 5), new Vector2(4, 2));
+        var farGrid = far.AddComponent<GridCreator>();
+        farGrid.girdcollider = area;
+        far.SetActive(true);
+        Assert.Same(farGrid.getGrid()[0, 1], farGrid.NodeFromWorldPoint(new Vector3(8.2f, 5.8f)));
         Bounds cell = grid.GetGridCellBounds(cells[2, 3]);
         Assert.Equal((new Vector3(-10.5f, -4.5f), new Vector3(1, 1, 0)), (cell.center, cell.size));
         var unit = new Bounds(Vector3.zero, Vector3.one);
