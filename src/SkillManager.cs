@@ -185,9 +185,8 @@ public class SkillManager : MonoBehaviour
     #region 发射物体逻辑
     IEnumerator LunchMoreObj(Action<SkillDataSO, Player,GameObject> lunchFun,SkillLibraryEntry skillLibraryEntry, Player player, GameObject enemyobj)
     {
-        // Counts down to zero, so a skillCount of zero or less never reaches the exit and keeps
-        // firing.
-        for(int objCount = skillLibraryEntry.skillCount; objCount != 0; objCount--)
+        // Counts down while above zero, so a skillCount of zero or less fires nothing.
+        for(int objCount = skillLibraryEntry.skillCount; objCount > 0; objCount--)
         {
             lunchFun?.Invoke(skillLibraryEntry.skilldata, player, enemyobj);
             // Spaces the shots 0.2 seconds apart rather than stacking them on one frame.
@@ -209,7 +208,7 @@ public class SkillManager : MonoBehaviour
 
     IEnumerator LunchMoreObj(Action<SkillDataSO, Player> lunchFun, SkillLibraryEntry skillLibraryEntry, Player player)
     {
-        for (int objCount = skillLibraryEntry.skillCount; objCount != 0; objCount--)
+        for (int objCount = skillLibraryEntry.skillCount; objCount > 0; objCount--)
         {
             lunchFun?.Invoke(skillLibraryEntry.skilldata, player);
             yield return new WaitForSeconds(0.2f);

@@ -155,6 +155,10 @@ public class JobTests : Play
         Assert.Contains(Enemies(), e => e.HP < e.maxHp);
         Assert.True(PlayUntil(() => !shot.activeSelf, false, 2));
         Assert.True(PlayUntil(() => !blast.activeSelf, false, 0.5f));
+        // An entry at a count below 1 launches nothing, once the shots already out are gone.
+        Find("SkillManager").GetComponent<SkillManager>().currentSkillbrary.SkillLibraryList[0].skillCount = -1;
+        Do("wait 2");
+        Assert.False(PlayUntil(() => Find(projectile + "(Clone)") != null, false, 2));
     }
 
     [Fact]
@@ -200,6 +204,9 @@ public class JobTests : Play
         Game.I("PlayerTakeDamage").RaisEvent(20, this);
         Assert.Equal(("0", "85/100", "ShieldHit"), (Text("DefenseText"), Text("HPText"), Sound("FX").clip.name));
         Assert.False(shield.gameObject.activeSelf);
+        // An entry at a count below 1 casts no shield.
+        Find("SkillManager").GetComponent<SkillManager>().currentSkillbrary.SkillLibraryList[0].skillCount = -1;
+        Assert.False(PlayUntil(() => Text("DefenseText") != "0", false, 3));
     }
 
     [Fact]
