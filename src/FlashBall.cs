@@ -46,7 +46,8 @@ public class FlashBall : EffectBase
 
     public void DetectDistance()
     {
-        if (continuousTimes > 0)
+        // A lost target is left to FixedUpdate, which sends the ball back to the pool.
+        if (continuousTimes > 0 && targetGameobj != null)
         {
             // A hit counts once the ball is within 1 unit of the target.
             if (Vector2.Distance(transform.position, targetGameobj.transform.position) < 1f)
