@@ -42,8 +42,11 @@ public class NormalShield : EffectBase
         {
             MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject); ;
         }
-
-        ShowAndHide();
+        else
+        {
+            // Only a shield that stays out fades; a pooled one must not carry an endless tween.
+            ShowAndHide();
+        }
 
         // Adds this shield's value to the player's defense.
         playerobj.GetComponent<Player>().AddDefense(value);
