@@ -45,7 +45,7 @@ public class PlayerHealthBar : MonoBehaviour
         HPtext.transform.DOScale(1.2f, 0.1f)
                .SetLoops(2, LoopType.Yoyo)
                .SetEase(Ease.InOutQuad)
-               .OnRewind(() =>
+               .OnComplete(() =>
                {
                    HPtext.transform.localScale = Vector3.one;
                });

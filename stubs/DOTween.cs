@@ -22,7 +22,7 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType;
         internal bool unscaled;
-        internal TweenCallback onComplete, onRewind;
+        internal TweenCallback onComplete;
         internal Action<float> apply;
         internal Action<float> from;
 
@@ -104,7 +104,6 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { (t.loops, t.loopType) = (loops, loopType); return t; }
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnRewind<T>(this T t, TweenCallback action) where T : Tween { t.onRewind = action; return t; }
 
         /// <summary>Starts the tween from value instead of the current one, applied at once.</summary>
         public static Tweener From(this Tweener t, float value)
