@@ -2,8 +2,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class 
-    Fadepanel : MonoBehaviour
+public class Fadepanel : MonoBehaviour
 {
     public Image background;
     
