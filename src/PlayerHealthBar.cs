@@ -35,7 +35,7 @@ public class PlayerHealthBar : MonoBehaviour
     public void UpdateHealthBar(int value)
     {
         // The event value is ignored and the HP variable is read instead: 45/60 gives 0.75.
-        HPImg.fillAmount = (float)PlayerHP.currentValue / (float)PlayerHP.maxValue;
+        HPImg.fillAmount = (float)PlayerHP.currentValue / PlayerHP.maxValue;
         HPEffectImg.DOFillAmount(HPImg.fillAmount, buffTime);
 
         string text = string.Format("{0}/{1}", PlayerHP.currentValue, PlayerHP.maxValue);
@@ -55,7 +55,7 @@ public class PlayerHealthBar : MonoBehaviour
     {
         // Opposite of HP: the effect image jumps and ExperienceImg trails, which is why
         // ExperienceImg is the one killed on disable.
-        ExperienceEffectImg.fillAmount = (float)PlayerExperience.currentValue / (float)PlayerExperience.maxValue;
+        ExperienceEffectImg.fillAmount = (float)PlayerExperience.currentValue / PlayerExperience.maxValue;
         ExperienceImg.DOFillAmount(ExperienceEffectImg.fillAmount, buffTime);
     }
     public void UpdateLevelEvent(int value)

@@ -117,7 +117,7 @@ public class SkillManager : MonoBehaviour
         if (enemyobj != null)
         {
             // Unnormalized offset to the enemy; the dart path normalizes it later.
-            lunchDirection = (Vector2)((enemyobj.transform.position - player.transform.position));
+            lunchDirection = enemyobj.transform.position - player.transform.position;
         }
         else
         {

@@ -104,7 +104,7 @@ namespace UnityEngine
                 case UnityEventBase e: return e.CopyFor(map);
                 case string _: return v;
                 case IList list when v.GetType().IsArray || v.GetType().IsGenericType:
-                    var copy = v.GetType().IsArray ? (IList)Array.CreateInstance(v.GetType().GetElementType(), list.Count) : (IList)Activator.CreateInstance(v.GetType());
+                    var copy = v.GetType().IsArray ? Array.CreateInstance(v.GetType().GetElementType(), list.Count) : (IList)Activator.CreateInstance(v.GetType());
                     for (int i = 0; i < list.Count; i++)
                         if (copy.IsFixedSize) copy[i] = Value(list[i], map); else copy.Add(Value(list[i], map));
                     return copy;
