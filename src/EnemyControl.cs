@@ -86,10 +86,9 @@ public class EnemyControl : MonoBehaviour
         {
             enemyRigidbody.AddForce(direction);
         }
-        Vector3 vector3 = new Vector3(enemyRigidbody.linearVelocityX, enemyRigidbody.linearVelocityY, 0);
         // Above the speed limit, the velocity is replaced by the flow direction at full speed, not
         // just scaled down.
-        if (vector3.magnitude > speed)
+        if (enemyRigidbody.linearVelocity.magnitude > speed)
         {
             enemyRigidbody.linearVelocity = new Vector3(moveDirection.x * speed, moveDirection.y * speed, 0);
         }

@@ -124,9 +124,7 @@ public class FellowFiled : MonoBaseManager<FellowFiled>
                 }
                 if (minNode != null)
                 {
-                    Dictionary<(int, int), Vector2Int> vectorGridDir = neighborDirections;
-                    Vector2Int moveVector = vectorGridDir[(minNode.gridX - gridX, minNode.gridY - gridY)];
-                    VectorGrid[gridX, gridY] = moveVector;
+                    VectorGrid[gridX, gridY] = neighborDirections[(minNode.gridX - gridX, minNode.gridY - gridY)];
                     continue;
                 }
                 VectorGrid[gridX, gridY] = neighborDirections[(0,0)];
@@ -153,8 +151,7 @@ public class FellowFiled : MonoBaseManager<FellowFiled>
                 Bounds tempBounds = gridCreator.GetGridCellBounds(grid[x, y]);
                 if (bounds.Intersects(tempBounds))
                 {
-                    float tempArea = gridCreator.CalculateOverlapArea(bounds, tempBounds) / area;
-                    overLapGrid[(x, y)] = tempArea;
+                    overLapGrid[(x, y)] = gridCreator.CalculateOverlapArea(bounds, tempBounds) / area;
                 }
             }
         }

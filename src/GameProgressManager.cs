@@ -176,19 +176,17 @@ public class GameProgressManager : MonoBehaviour
     {
         
         Near2PlayerEnemyList.Clear();
-        var enemies = SurvivalEnemyList;
-        var player = this.player.gameObject.transform;
 
         // The list is cleared first, so with no enemies it stays empty.
-        if (enemies == null || enemies.Count == 0) return;
+        if (SurvivalEnemyList == null || SurvivalEnemyList.Count == 0) return;
 
         // 限制数量不超过实际敌人数
-        count = Mathf.Min(count, enemies.Count);
-        Vector3 playerPos = player.position;
+        count = Mathf.Min(count, SurvivalEnemyList.Count);
+        Vector3 playerPos = player.transform.position;
         // 使用最小堆（按距离存储）
         var heap = new PriorityQueue<GameObject, float>();
 
-        foreach (var enemy in enemies)
+        foreach (var enemy in SurvivalEnemyList)
         {
             float distance = Vector2.Distance(enemy.transform.position, playerPos);
             

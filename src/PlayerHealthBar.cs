@@ -38,8 +38,7 @@ public class PlayerHealthBar : MonoBehaviour
         HPImg.fillAmount = (float)PlayerHP.currentValue / PlayerHP.maxValue;
         HPEffectImg.DOFillAmount(HPImg.fillAmount, buffTime);
 
-        string text = string.Format("{0}/{1}", PlayerHP.currentValue, PlayerHP.maxValue);
-        HPtext.text = text;
+        HPtext.text = string.Format("{0}/{1}", PlayerHP.currentValue, PlayerHP.maxValue);
 
         //增加字体缩放冲击，让玩家注意血量
         HPtext.transform.DOScale(1.2f, 0.1f)

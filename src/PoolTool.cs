@@ -39,9 +39,7 @@ public class PoolTool : MonoBaseManager<PoolTool>
     {
         if(handle.Status == AsyncOperationStatus.Succeeded)
         {
-            var masterList = new List<EnemySO>(handle.Result);
-
-            foreach (var master in masterList)
+            foreach (var master in handle.Result)
             {
                 string objName = master.enemyGameObject.GetComponent<EnemyBase>().objName;
                 // Enemy pools are not checked with ContainsKey, so two enemy prefabs with the same
@@ -70,9 +68,7 @@ public class PoolTool : MonoBaseManager<PoolTool>
     {
         if (handle.Status == AsyncOperationStatus.Succeeded)
         {
-            var skillList = new List<SkillDataSO>(handle.Result);
-
-            foreach (var skill in skillList)
+            foreach (var skill in handle.Result)
             {
                 string skillName = skill.skillObj.GetComponent<EffectBase>().objName;//获取脚本对象名字
                 // Skills sharing one prefab objName share one pool.
