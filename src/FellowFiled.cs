@@ -67,13 +67,13 @@ public class FellowFiled : MonoBaseManager<FellowFiled>
         queue.Enqueue((startX, startY));
         while (queue.Count > 0)
         {
-            (int, int) grid = queue.Dequeue();
+            (int, int) cell = queue.Dequeue();
 
-            foreach (Node neighbour in GridCreator.GetInstance().GetFourNeighbours(grid.Item1, grid.Item2))
+            foreach (Node neighbour in GridCreator.GetInstance().GetFourNeighbours(cell.Item1, cell.Item2))
             {
                 if (DistanceGrid[neighbour.gridX, neighbour.gridY] == -1)
                 {
-                    DistanceGrid[neighbour.gridX, neighbour.gridY] = DistanceGrid[grid.Item1, grid.Item2] + 1;
+                    DistanceGrid[neighbour.gridX, neighbour.gridY] = DistanceGrid[cell.Item1, cell.Item2] + 1;
                     queue.Enqueue((neighbour.gridX, neighbour.gridY));
                 }
             }
