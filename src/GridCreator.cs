@@ -219,7 +219,7 @@ public class GridCreator : MonoBaseManager<GridCreator>
         return new Bounds
         {
             center = node.worldPosition,
-            size = new Vector3(nodeRadius * 2, nodeRadius * 2, 0)
+            size = new Vector3(nodeDiameter, nodeDiameter, 0)
         };
     }
     
