@@ -4,9 +4,9 @@ using UnityEngine;
 
 public class FlashBallSO : SkillDataSO
 {
+    public float speed;
     /// <summary>
     /// Continuous times sets how many hits the chain makes.
     /// </summary>
-    public float speed;
     public int continuousTimes;//连携次数
 }

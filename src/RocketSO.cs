@@ -3,9 +3,9 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "RocketSO", menuName = "Skill/RocketSO")]
 public class RocketSO : SkillDataSO
 {
+    public SkillTarget skillTarget;
     /// <summary>
     /// Speed sets the rocket's velocity.
     /// </summary>
-    public SkillTarget skillTarget;
     public float speed;
 }
