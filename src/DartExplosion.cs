@@ -17,7 +17,7 @@ public class DartExplosion : ExplosionBase
         // itself to the pool then.
         if (info.normalizedTime >= 1f)
         {
-            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(ExplosionName, gameObject); ;
+            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(ExplosionName, gameObject);
         }
     }
 }

@@ -20,7 +20,7 @@ public class FlashBall : EffectBase
         }
         else
         {
-            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject); ;
+            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject);
         }
     }
     
@@ -65,7 +65,7 @@ public class FlashBall : EffectBase
                 }
                 else
                 {
-                    MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject); ;
+                    MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject);
                 }
             }
         }
@@ -74,7 +74,7 @@ public class FlashBall : EffectBase
         // is used up.
         if(continuousTimes == 0)
         {
-            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject); ;
+            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject);
         }
     }
 

@@ -32,7 +32,7 @@ public class NormalDart : EffectBase
             UpdateBoomerangPosition(ellipseAngle, player);
         }, 1f, throwDuration).SetEase(Ease.Linear).OnComplete(() =>
         {
-           MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject); ;
+           MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject);
         }
         );
     }

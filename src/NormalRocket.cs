@@ -63,7 +63,7 @@ public class NormalRocket : EffectBase
         // so each rocket hits once.
         MonoBaseManager<PoolTool>.GetInstance().GetObjectFromPool(explosion.ExplosionName).transform.position = transform.position;
 
-        MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject); ;
+        MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject);
     }
 
     public void SetSpeed(Vector2 direction)

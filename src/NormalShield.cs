@@ -40,7 +40,7 @@ public class NormalShield : EffectBase
         //玩家处于防御状态
         if(playerobj.GetComponent<Player>().currentDefense > 0)
         {
-            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject); ;
+            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject);
         }
         else
         {
@@ -69,7 +69,7 @@ public class NormalShield : EffectBase
         // Only a defense of zero returns the shield to the pool.
         if(defenseAmount == 0)
         {
-            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject); ;
+            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(objName, gameObject);
         }
     }
 }

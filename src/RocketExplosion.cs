@@ -16,7 +16,7 @@ public class RocketExplosion : ExplosionBase
         // Returns to the pool once the first play of layer 0's current state has finished.
         if (info.normalizedTime >= 1f)
         {
-            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(ExplosionName, gameObject); ;
+            MonoBaseManager<PoolTool>.GetInstance().ReturnObjectToPool(ExplosionName, gameObject);
         }
     }
 }
