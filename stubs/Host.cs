@@ -251,7 +251,6 @@ namespace UnityEngine
         {
             readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
             public override void Post(SendOrPostCallback d, object state) => queue.Enqueue(() => d(state));
-            public override void Send(SendOrPostCallback d, object state) => d(state);
             public List<Action> Drain()
             {
                 var list = new List<Action>();

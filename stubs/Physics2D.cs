@@ -10,17 +10,14 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         [SerializeField] Vector2 velocity;
-        public float mass = 1;
         public Vector2 linearVelocity { get => velocity; set => velocity = value; }
         public float linearVelocityX { get => velocity.x; set => velocity.x = value; }
-        public float linearVelocityY { get => velocity.y; set => velocity.y = value; }
-        public void AddForce(Vector2 force) => velocity += force / mass * Time.fixedDeltaTime;
+        public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime;
     }
 
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody
         {
@@ -32,14 +29,7 @@ namespace UnityEngine
             }
         }
 
-        internal Vector3 worldCenter
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return transform.position + new Vector3(offset.x * s.x, offset.y * s.y);
-            }
-        }
+        internal Vector3 worldCenter => transform.position;
 
         public abstract Bounds bounds { get; }
 
